@@ -1,0 +1,8 @@
+namespace DiagramDesigner1
+{
+    public enum ArrowSymbol
+    {
+        None,
+        Arrow
+    }
+}

@@ -1,0 +1,7 @@
+namespace DiagramDesigner1
+{
+    public interface ISelectable
+    {
+        bool IsSelected { get; set; }
+    }
+}
