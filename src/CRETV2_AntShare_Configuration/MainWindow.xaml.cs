@@ -393,7 +393,6 @@ namespace CRETV2_AntShare_Configuration
 
             if (selectedAnnotateObj != null)
             {
-                selectedAnnotateObj.AssociatedPort = (string)selectMenuItem.Header;
                 associatedAnnotateObj = PortsAnnotateShape.GetAnnotateShapeObjectForName(currentAntModelInfo.annotateShapes, (string)selectMenuItem.Header);
                 if (associatedAnnotateObj != null)
                 {
@@ -407,6 +406,7 @@ namespace CRETV2_AntShare_Configuration
                     }
                     associatedAnnotateObj.AssociatedPort = selectedAnnotateObj.PortLabelText;
                 }
+                selectedAnnotateObj.AssociatedPort = (string)selectMenuItem.Header;
             }
             UpdateAntennaShareMapList();
         }
