@@ -22,6 +22,11 @@ namespace DiagramDesigner1
             AddConnectors(decorator, found);
         }
 
+        private static void GetItemConnectors(DesignerItem item, List<Connector> found)
+        {
+            GetConnectors(item.Template.FindName("PART_ConnectorDecorator", item) as Control, found);
+        }
+
         private static void AddConnectors(DependencyObject parent, List<Connector> found)
         {
             for (int i = 0; i < VisualTreeHelper.GetChildrenCount(parent); i++)
@@ -42,7 +47,7 @@ namespace DiagramDesigner1
         public static Connector GetTransformedConnector(DesignerItem item, ConnectorOrientation o)
         {
             List<Connector> connectors = new List<Connector>();
-            GetConnectors(item.Template.FindName("PART_ConnectorDecorator", item) as Control, connectors);
+            GetItemConnectors(item, connectors);
 
             Connector unturned = connectors.FirstOrDefault(c => c.Orientation == o);
             if (unturned == null)
@@ -58,8 +63,8 @@ namespace DiagramDesigner1
         /// </summary>
         public static void GetAssociatedConnectors(DesignerCanvas canvas, DesignerItem a, DesignerItem b, List<Connector> aConnectors, List<Connector> bConnectors)
         {
-            GetConnectors(a.Template.FindName("PART_ConnectorDecorator", a) as Control, aConnectors);
-            GetConnectors(b.Template.FindName("PART_ConnectorDecorator", b) as Control, bConnectors);
+            GetItemConnectors(a, aConnectors);
+            GetItemConnectors(b, bConnectors);
 
             Connector nearestA = null, nearestB = null;
             double minDistance = double.MaxValue;
