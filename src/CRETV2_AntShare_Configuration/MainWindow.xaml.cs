@@ -1944,6 +1944,7 @@ namespace CRETV2_AntShare_Configuration
 
         private void btnHelp_Click(object sender, RoutedEventArgs e)
         {
+            ShowTipPopup.IsOpen = true;
         }
 
         private void btnAbout_Click(object sender, RoutedEventArgs e)
