@@ -190,10 +190,8 @@ namespace AnnotateDataServices
                     {
                         associatedPort = value;
                     }
-                    else if(!associatedPort.Contains(value))
+                    else if(!String.Format(";{0};", associatedPort).Contains(String.Format(";{0};", value)))
                     {
-                        // Contains is a substring test, so "FREQ1" is treated as present when
-                        // "FREQ10" is already listed.
                         associatedPort = String.Format("{0};{1}", associatedPort, value);
                     }
                 }

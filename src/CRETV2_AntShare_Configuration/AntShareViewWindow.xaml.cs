@@ -162,9 +162,9 @@ namespace CRETV2_AntShare_Configuration
                 index++;
                 int numbers = (index < AntennaModelMap.Length) ? Convert.ToInt32(AntennaModelMap[index]) : 0;
                 index++;
-                // Only type-2 records whose payload fits in the remaining bytes are decoded;
-                // otherwise only the two header bytes are consumed.
-                if (MapHeader == 2 && numbers > 0 && (index + numbers) <= AntennaModelMap.Length)
+                // Only type-2 records that hold at least the AISG id and protocol and whose
+                // payload fits in the remaining bytes are decoded; other records are skipped whole.
+                if (MapHeader == 2 && numbers > 1 && (index + numbers) <= AntennaModelMap.Length)
                 {
                     int AisgID = Convert.ToInt32(AntennaModelMap[index]);
                     index++;
@@ -227,6 +227,10 @@ namespace CRETV2_AntShare_Configuration
                         item.AssociatedPort = assocNGCRs.ToString();
                         item.SetPortProtocolMode(protoType);
                     }
+                }
+                else
+                {
+                    index += numbers;
                 }
             }
 

@@ -554,9 +554,8 @@ namespace CRETV2_AntShare_Configuration
                     {
                         MenuItem portItem = new MenuItem();
                         portItem.Header = portObj.port_array_id;
-                        // Uses a substring test on the ';'-separated list to tick entries that are
-                        // already linked.
-                        portItem.IsChecked = associatedPortStr.Contains(portObj.port_array_id);
+                        // Ticks entries that are already in the ';'-separated list.
+                        portItem.IsChecked = String.Format(";{0};", associatedPortStr).Contains(String.Format(";{0};", portObj.port_array_id));
                         portItem.Click += new RoutedEventHandler(ContextMnuItem_AISG_Click); ;
                         portItem.Tag = annotateInfo;
                         menuItem.Items.Add(portItem);
@@ -1222,7 +1221,7 @@ namespace CRETV2_AntShare_Configuration
                         }
                         index += noOfChar;
                     }
-                    else if (dataType == 0x02 && noOfChar > 0 && (index + noOfChar) <= contents.Length)
+                    else if (dataType == 0x02 && noOfChar > 1 && (index + noOfChar) <= contents.Length)
                     {
                         int aisgId = Convert.ToInt32(contents[index]);
                         index++;
@@ -1284,6 +1283,11 @@ namespace CRETV2_AntShare_Configuration
                         }
                         result = true;
                     }       
+                    else
+                    {
+                        // Other blocks, and blocks too short to decode, are skipped whole.
+                        index += noOfChar;
+                    }
                 }
             }
             catch (System.Exception ex)
