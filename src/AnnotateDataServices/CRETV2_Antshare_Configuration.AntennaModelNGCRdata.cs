@@ -119,14 +119,11 @@ namespace AnnotateDataServices
 
         public static string LoadNGCR2AntennaModelNameFromFile(string ngcr2FileName)
         {
-            string antennaModelName = string.Empty;
             StringBuilder retstr = new StringBuilder(32);
 
             // The return value is ignored; a missing model key yields an empty string.
             GetPrivateProfileString("header", "model", "", retstr, 32, ngcr2FileName);
-            antennaModelName = retstr.ToString();
-
-            return (antennaModelName);
+            return retstr.ToString();
         }
 
         /// <summary>

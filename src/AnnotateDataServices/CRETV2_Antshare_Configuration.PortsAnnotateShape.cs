@@ -265,7 +265,7 @@ namespace AnnotateDataServices
             //Assgin the border look for different Ports(AISG/Freq) 
             if (_portLabelText == AISG_PORT_NAME.AISG_1)
             {
-                rc.Stroke = (Brush)Brushes.Black;
+                rc.Stroke = Brushes.Black;
                 rc.StrokeThickness = 2.0;
                 rc.StrokeDashArray = new DoubleCollection(new double[] { 0.75, 0.75 });
                 rc.Fill = (Brush)System.Windows.Application.Current.FindResource("AS_AISG1_BackBrush");
@@ -273,7 +273,7 @@ namespace AnnotateDataServices
             }
             else if (_portLabelText == AISG_PORT_NAME.AISG_2)
             {
-                rc.Stroke = (Brush)Brushes.Black;
+                rc.Stroke = Brushes.Black;
                 rc.StrokeThickness = 2.0;
                 rc.StrokeDashArray = new DoubleCollection(new double[] { 0.75, 0.75 });
                 rc.Fill = (Brush)System.Windows.Application.Current.FindResource("AS_AISG2_BackBrush");
@@ -342,8 +342,8 @@ namespace AnnotateDataServices
 
             _ShapeCtrlContent = new ContentControl();
             _ShapeCtrlContent.Padding = new System.Windows.Thickness(1.0);
-            _ShapeCtrlContent.Width  = (double)Math.Max(Width, 50);
-            _ShapeCtrlContent.Height = (double)Math.Max(Height, 50);
+            _ShapeCtrlContent.Width  = Math.Max(Width, 50);
+            _ShapeCtrlContent.Height = Math.Max(Height, 50);
             _ShapeCtrlContent.Content = grid;
 
             _DesignerItemObj.Content = _ShapeCtrlContent;
@@ -489,9 +489,9 @@ namespace AnnotateDataServices
                 {
                     foreach (var item in gridContent.Children)
                     {
-                        if ((item as UIElement) is ComboBox)
+                        if (item is ComboBox)
                         {
-                            ComboBox cmbBox = (item as UIElement) as ComboBox;
+                            ComboBox cmbBox = item as ComboBox;
                             if (cmbBox != null && cmbBox.Items.Count > 0)
                             {
                                 // Maps the enum to the combo index by subtracting one, so SRET
@@ -532,9 +532,9 @@ namespace AnnotateDataServices
                 {
                     foreach (var item in gridContent.Children)
                     {
-                        if ((item as UIElement) is ComboBox)
+                        if (item is ComboBox)
                         {
-                            ComboBox cmbBox = (item as UIElement) as ComboBox;
+                            ComboBox cmbBox = item as ComboBox;
                             if (cmbBox != null && cmbBox.Items.Count > 0)
                             {
                                 // The cast throws if no item is selected; the combo box starts at
@@ -623,7 +623,7 @@ namespace AnnotateDataServices
             {
                 foreach (var item in gridContent.Children)
                 {
-                    tbText = (item as UIElement) as TextBlock;
+                    tbText = item as TextBlock;
                     if (tbText != null)
                     {
                         break;
@@ -672,7 +672,7 @@ namespace AnnotateDataServices
             {
                 foreach (var item in gridContent.Children)
                 {
-                    rcShape = (item as UIElement) as Rectangle;
+                    rcShape = item as Rectangle;
                     if (rcShape != null)
                     {
                         break;

@@ -227,10 +227,9 @@ namespace CRETV2_AntShare_Configuration
 
         private void Application_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
-            Exception objException = e.Exception;
             System.Windows.MessageBox.Show("Application has encountered a fatal error and cannot continue.\nContact the Garletra Technical Support.", "Antenna Share Configuration", MessageBoxButton.OK, MessageBoxImage.Hand);
-            GeneralUtility.WriteToLogExceptionInfo("General Exception ", objException);
-            Shutdown((int)2);
+            GeneralUtility.WriteToLogExceptionInfo("General Exception ", e.Exception);
+            Shutdown(2);
             e.Handled = true;
         }
 

@@ -228,7 +228,7 @@ namespace CRETV2_AntShare_Configuration
             int mappedcount = 0;
             if (assocPortList != null && assocPortList1 != null)
             {
-                mappedcount = assocPortList.Length + assocPortList1.Length; ;
+                mappedcount = assocPortList.Length + assocPortList1.Length;
             }
 
             int freqCount = 0;
@@ -556,7 +556,7 @@ namespace CRETV2_AntShare_Configuration
                         portItem.Header = portObj.port_array_id;
                         // Ticks entries that are already in the ';'-separated list.
                         portItem.IsChecked = String.Format(";{0};", associatedPortStr).Contains(String.Format(";{0};", portObj.port_array_id));
-                        portItem.Click += new RoutedEventHandler(ContextMnuItem_AISG_Click); ;
+                        portItem.Click += new RoutedEventHandler(ContextMnuItem_AISG_Click);
                         portItem.Tag = annotateInfo;
                         menuItem.Items.Add(portItem);
                     }
@@ -607,14 +607,14 @@ namespace CRETV2_AntShare_Configuration
                 MenuItem portItem = new MenuItem();
                 portItem.Header = AISG_PORT_NAME.AISG_1;
                 portItem.IsChecked = associatedPortStr.Contains(AISG_PORT_NAME.AISG_1);
-                portItem.Click += new RoutedEventHandler(ContextMnuItem_FreqBand_Click); ;
+                portItem.Click += new RoutedEventHandler(ContextMnuItem_FreqBand_Click);
                 portItem.Tag = annotateInfo;
                 menuItem.Items.Add(portItem);
 
                 portItem = new MenuItem();
                 portItem.Header = AISG_PORT_NAME.AISG_2;
                 portItem.IsChecked = associatedPortStr.Contains(AISG_PORT_NAME.AISG_2);
-                portItem.Click += new RoutedEventHandler(ContextMnuItem_FreqBand_Click); ;
+                portItem.Click += new RoutedEventHandler(ContextMnuItem_FreqBand_Click);
                 portItem.Tag = annotateInfo;
                 menuItem.Items.Add(portItem);
 
@@ -678,7 +678,6 @@ namespace CRETV2_AntShare_Configuration
         /// </summary>
         private string GetAntennaConfigFileName()
         {
-            string saveConfigFileName = string.Empty;
             StringBuilder byteCountString = new StringBuilder();
 
             byteCountString.Append(Path.GetFileNameWithoutExtension(currentAntModelInfo.AntennaModelFileName));
@@ -719,8 +718,7 @@ namespace CRETV2_AntShare_Configuration
             byteCountString.Append(DateTime.Now.ToString("yyyyMMdd"));
             byteCountString.Append(".dat");
 
-            saveConfigFileName = byteCountString.ToString();
-            return saveConfigFileName;
+            return byteCountString.ToString();
         }
 
         /// <summary>
@@ -805,7 +803,7 @@ namespace CRETV2_AntShare_Configuration
                             // Only the first character of the drive-rod ID is stored. A band with
                             // no drive-rod ID is written as 0, and the loader finds no array ID
                             // for it.
-                            saveDataArr[cnt++] = string.IsNullOrEmpty(assocDriveId) ? (byte)0 : (byte)(Convert.ToChar(assocDriveId[0]));
+                            saveDataArr[cnt++] = string.IsNullOrEmpty(assocDriveId) ? (byte)0 : (byte)assocDriveId[0];
                         }
                     }
                 }
@@ -832,7 +830,7 @@ namespace CRETV2_AntShare_Configuration
                 }
                 writer.Close();
                 crcTlvFile.Close();
-                MessageBox.Show(string.Format("Successfully saved configuration to file: {0}", Path.GetFileName((saveConfigFileNameFull))), "Save Configuration", MessageBoxButton.OK, MessageBoxImage.Information);  
+                MessageBox.Show(string.Format("Successfully saved configuration to file: {0}", Path.GetFileName(saveConfigFileNameFull)), "Save Configuration", MessageBoxButton.OK, MessageBoxImage.Information);  
             }
             catch (System.Exception e)
             {
@@ -1421,7 +1419,7 @@ namespace CRETV2_AntShare_Configuration
                 {
                     foreach (DesignerItem designerItem in imageDesignItemList)
                     {
-                        PortsAnnotateShape annotateInfo = designerItem.AnnotateObjectTag as PortsAnnotateShape;
+                        PortsAnnotateShape annotateInfo = designerItem.AnnotateObjectTag;
                         if (annotateInfo != null)
                         {
                             annotateInfo.SwitchPortLabelText(hideLabels);
@@ -1473,10 +1471,7 @@ namespace CRETV2_AntShare_Configuration
 
         private void SelectAll_Enabled(object sender, CanExecuteRoutedEventArgs e)
         {
-            bool canExecute = true;
-            canExecute = (IsAssociationsAvailForAISG(AISG_PORT_NAME.AISG_1) || IsAssociationsAvailForAISG(AISG_PORT_NAME.AISG_2));
-
-            e.CanExecute = canExecute;
+            e.CanExecute = (IsAssociationsAvailForAISG(AISG_PORT_NAME.AISG_1) || IsAssociationsAvailForAISG(AISG_PORT_NAME.AISG_2));
         }
 
         /// <summary>
@@ -1535,10 +1530,7 @@ namespace CRETV2_AntShare_Configuration
 
         private void Delete_Enabled(object sender, CanExecuteRoutedEventArgs e)
         {
-            bool canExecute = true;
-            canExecute = (IsAssociationsAvailForAISG(AISG_PORT_NAME.AISG_1)  || IsAssociationsAvailForAISG(AISG_PORT_NAME.AISG_2));
-
-            e.CanExecute = canExecute; 
+            e.CanExecute = (IsAssociationsAvailForAISG(AISG_PORT_NAME.AISG_1) || IsAssociationsAvailForAISG(AISG_PORT_NAME.AISG_2));
         }
 
         private void ConfigurationOpen_Executed(object sender, ExecutedRoutedEventArgs e)
@@ -1567,9 +1559,7 @@ namespace CRETV2_AntShare_Configuration
 
         private void ConfigurationSave_Enabled(object sender, CanExecuteRoutedEventArgs e)
         {
-            bool isAssocAvailable = false;
-       
-            isAssocAvailable = (IsAssociationsAvailForAISG(AISG_PORT_NAME.AISG_1) || IsAssociationsAvailForAISG(AISG_PORT_NAME.AISG_2));
+            bool isAssocAvailable = (IsAssociationsAvailForAISG(AISG_PORT_NAME.AISG_1) || IsAssociationsAvailForAISG(AISG_PORT_NAME.AISG_2));
             e.CanExecute = isImageLoaded && isAssocAvailable;
         }
 
