@@ -17,7 +17,7 @@ namespace CRETV2_AntShare_Configuration
     /// </summary>
     public partial class AntShareViewWindow : Window
     {
-        public static string ANT_SHARE_CONFIG_FOLDER { get { return "AntennaShareConfig"; } }
+        public static string ANT_SHARE_CONFIG_FOLDER { get { return GLOBAL_DATA.ANT_SHARE_CFG_FOLDER; } }
         public string AntennaModelName = string.Empty;
         public byte[] AntennaModelMap;
         

@@ -1920,8 +1920,8 @@ namespace CRETV2_AntShare_Configuration
                  (currentAntModelInfo.antennaModelNgcrList != null && currentAntModelInfo.antennaModelNgcrList.Count == 0))
                 return ngcrDataObj;
 
-            if (string.Compare(labelStr, "AISG 1", true) == 0 ||
-                string.Compare(labelStr, "AISG 2", true) == 0)
+            if (string.Compare(labelStr, AISG_PORT_NAME.AISG_1, true) == 0 ||
+                string.Compare(labelStr, AISG_PORT_NAME.AISG_2, true) == 0)
                 return ngcrDataObj;
 
             foreach (var ngcrObj in currentAntModelInfo.antennaModelNgcrList)
