@@ -150,7 +150,7 @@ namespace CRETV2_AntShare_Configuration
             int index = 0;
             PortsAnnotateShape item = null;
             antShareMapInfoStr = string.Empty;
-            StringBuilder ntShareMapStrBuilder = new StringBuilder();
+            StringBuilder antShareMapStrBuilder = new StringBuilder();
 
             // Each record is a type byte, a length byte, then a payload: AISG id, protocol, and
             // drive rod ids. Example: 2,4,1,17,65,66 is AISG 1, SRET, with drive rods "A" and "B".
@@ -158,23 +158,23 @@ namespace CRETV2_AntShare_Configuration
             {
                 // A lone trailing byte reads its length as 0, so it is not decoded and the loop
                 // ends.
-                int MapHeader = (index < AntennaModelMap.Length) ? Convert.ToInt32(AntennaModelMap[index]) : 0;
+                int recordType = (index < AntennaModelMap.Length) ? Convert.ToInt32(AntennaModelMap[index]) : 0;
                 index++;
-                int numbers = (index < AntennaModelMap.Length) ? Convert.ToInt32(AntennaModelMap[index]) : 0;
+                int recordLength = (index < AntennaModelMap.Length) ? Convert.ToInt32(AntennaModelMap[index]) : 0;
                 index++;
                 // Only type-2 records that hold at least the AISG id and protocol and whose
                 // payload fits in the remaining bytes are decoded; other records are skipped whole.
-                if (MapHeader == 2 && numbers > 1 && (index + numbers) <= AntennaModelMap.Length)
+                if (recordType == 2 && recordLength > 1 && (index + recordLength) <= AntennaModelMap.Length)
                 {
                     int AisgID = Convert.ToInt32(AntennaModelMap[index]);
                     index++;
-                    if (string.IsNullOrEmpty(ntShareMapStrBuilder.ToString()))
+                    if (string.IsNullOrEmpty(antShareMapStrBuilder.ToString()))
                     {
-                        ntShareMapStrBuilder.Append(string.Format("AISG {0}", AisgID));
+                        antShareMapStrBuilder.Append(string.Format("AISG {0}", AisgID));
                     }
                     else
                     {
-                        ntShareMapStrBuilder.Append(string.Format("; AISG {0}", AisgID));
+                        antShareMapStrBuilder.Append(string.Format("; AISG {0}", AisgID));
                     }
                     
                     int ProtoValue = Convert.ToInt32(AntennaModelMap[index]);
@@ -183,19 +183,19 @@ namespace CRETV2_AntShare_Configuration
                     // the summary still labels "MRET".
                     PROTO_MODE_TYPE protoType = ProtoValue == 1 ? PROTO_MODE_TYPE.PROTO_MODE_MRET_100A :
                         ProtoValue == 17 ? PROTO_MODE_TYPE.PROTO_MODE_SRET : PROTO_MODE_TYPE.PROTO_MODE_NONE;
-                    ntShareMapStrBuilder.Append(string.Format(" ({0}) -> ", protoType == PROTO_MODE_TYPE.PROTO_MODE_SRET ? "SRET" : "MRET"));
+                    antShareMapStrBuilder.Append(string.Format(" ({0}) -> ", protoType == PROTO_MODE_TYPE.PROTO_MODE_SRET ? "SRET" : "MRET"));
 
                     int count = 0;
                     StringBuilder assocNGCRs = new StringBuilder();
-                    // The length counts the AISG id and protocol bytes, so numbers - 2 drive rod
-                    // bytes follow.
-                    while (index < AntennaModelMap.Length && count < (numbers - 2))
+                    // The length counts the AISG id and protocol bytes, so recordLength - 2 drive
+                    // rod bytes follow.
+                    while (index < AntennaModelMap.Length && count < (recordLength - 2))
                     {
                         int DriveID = Convert.ToInt32(AntennaModelMap[index]);
-                        string romeName = string.Empty;
+                        string bandInfo = string.Empty;
                         // The drive rod byte is looked up as a one-character string, so byte 65
                         // becomes "A".
-                        string ngcrID = AntennaModelNGCRdata.GetDArrayIDforDriveRodID(antennaModelNgcrList, Convert.ToChar(DriveID).ToString(), out romeName);
+                        string ngcrID = AntennaModelNGCRdata.GetDArrayIDforDriveRodID(antennaModelNgcrList, Convert.ToChar(DriveID).ToString(), out bandInfo);
                         if (!string.IsNullOrEmpty(ngcrID))
                         {
                             item = MainWindow.GetPortAnnotateShapeData(annotateShapesList, ngcrID);
@@ -209,13 +209,13 @@ namespace CRETV2_AntShare_Configuration
                         assocNGCRs.Append(ngcrID);
                         index++;
                         count++;
-                        ntShareMapStrBuilder.Append(string.Format("{0}-{1}", romeName, ngcrID));
+                        antShareMapStrBuilder.Append(string.Format("{0}-{1}", bandInfo, ngcrID));
 
                         // Separators go only between entries, never after the last one.
-                        if (count < (numbers - 2))
+                        if (count < (recordLength - 2))
                         {
                             assocNGCRs.Append(";");
-                            ntShareMapStrBuilder.Append(",");
+                            antShareMapStrBuilder.Append(",");
                         }
                     }
 
@@ -230,11 +230,11 @@ namespace CRETV2_AntShare_Configuration
                 }
                 else
                 {
-                    index += numbers;
+                    index += recordLength;
                 }
             }
 
-            antShareMapInfoStr = ntShareMapStrBuilder.ToString();
+            antShareMapInfoStr = antShareMapStrBuilder.ToString();
         }
 
         private void Img_Canvas_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)

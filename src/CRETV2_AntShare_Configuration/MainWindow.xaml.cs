@@ -222,13 +222,13 @@ namespace CRETV2_AntShare_Configuration
             PortsAnnotateShape aisg1AnnotateInfo = PortsAnnotateShape.GetAnnotateShapeObjectForName(currentAntModelInfo.annotateShapes, AISG_PORT_NAME.AISG_1);
             PortsAnnotateShape aisg2AnnotateInfo = PortsAnnotateShape.GetAnnotateShapeObjectForName(currentAntModelInfo.annotateShapes, AISG_PORT_NAME.AISG_2);
 
-            string[] assocPortList = aisg1AnnotateInfo.AssociatedPort.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-            string[] assocPortList1 = aisg2AnnotateInfo.AssociatedPort.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] aisg1AssocPortList = aisg1AnnotateInfo.AssociatedPort.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] aisg2AssocPortList = aisg2AnnotateInfo.AssociatedPort.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
             
             int mappedcount = 0;
-            if (assocPortList != null && assocPortList1 != null)
+            if (aisg1AssocPortList != null && aisg2AssocPortList != null)
             {
-                mappedcount = assocPortList.Length + assocPortList1.Length;
+                mappedcount = aisg1AssocPortList.Length + aisg2AssocPortList.Length;
             }
 
             int freqCount = 0;
@@ -678,23 +678,23 @@ namespace CRETV2_AntShare_Configuration
         /// </summary>
         private string GetAntennaConfigFileName()
         {
-            StringBuilder byteCountString = new StringBuilder();
+            StringBuilder fileNameBuilder = new StringBuilder();
 
-            byteCountString.Append(Path.GetFileNameWithoutExtension(currentAntModelInfo.AntennaModelFileName));
-            byteCountString.Append("_");
+            fileNameBuilder.Append(Path.GetFileNameWithoutExtension(currentAntModelInfo.AntennaModelFileName));
+            fileNameBuilder.Append("_");
             
             foreach (var portAnnotInfo in currentAntModelInfo.annotateShapes)
             {
                 bool isMapping = false;
                 if (portAnnotInfo.IsPortAISG1() && portAnnotInfo.AssociatedPort.Length > 0)
                 {
-                    byteCountString.Append("A1");
+                    fileNameBuilder.Append("A1");
                     isMapping = true;
 
                 }
                 else if (portAnnotInfo.IsPortAISG2() && portAnnotInfo.AssociatedPort.Length > 0)
                 {
-                    byteCountString.Append("A2");
+                    fileNameBuilder.Append("A2");
                     isMapping = true;
                 }
 
@@ -702,23 +702,23 @@ namespace CRETV2_AntShare_Configuration
                 {
                     if (portAnnotInfo.GetPortProtocolMode() == PROTO_MODE_TYPE.PROTO_MODE_SRET)
                     {
-                        byteCountString.Append("S");
+                        fileNameBuilder.Append("S");
                     }
                     else if (portAnnotInfo.GetPortProtocolMode() == PROTO_MODE_TYPE.PROTO_MODE_MRET)
                     {
-                        byteCountString.Append("M");
+                        fileNameBuilder.Append("M");
                     }
-                    byteCountString.Append("_");
+                    fileNameBuilder.Append("_");
                     string portStr = portAnnotInfo.AssociatedPort.Replace(";", "");
-                    byteCountString.Append(portStr);
-                    byteCountString.Append("_");
+                    fileNameBuilder.Append(portStr);
+                    fileNameBuilder.Append("_");
                 }
             }
           
-            byteCountString.Append(DateTime.Now.ToString("yyyyMMdd"));
-            byteCountString.Append(".dat");
+            fileNameBuilder.Append(DateTime.Now.ToString("yyyyMMdd"));
+            fileNameBuilder.Append(".dat");
 
-            return byteCountString.ToString();
+            return fileNameBuilder.ToString();
         }
 
         /// <summary>
@@ -1297,8 +1297,8 @@ namespace CRETV2_AntShare_Configuration
 
         private Connector GetConnector(string itemID, string connectorName)
         {
-            var designeItemList = img_Canvas.Children.OfType<DesignerItem>();
-            DesignerItem designerItem = (from item in designeItemList
+            var designerItemList = img_Canvas.Children.OfType<DesignerItem>();
+            DesignerItem designerItem = (from item in designerItemList
                                         where item.AnnotateObjectTag.PortLabelText == itemID
                                         select item).FirstOrDefault();
 
@@ -1631,33 +1631,33 @@ namespace CRETV2_AntShare_Configuration
            if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
            
-                string appFolderDataPath = System.IO.Path.GetFileNameWithoutExtension(currentAntModelInfo.AntennaModelFileName);
+                string antennaModelName = System.IO.Path.GetFileNameWithoutExtension(currentAntModelInfo.AntennaModelFileName);
                 List<string> filePaths = null;
                 MessageBoxImage expmessageBoxImage = MessageBoxImage.Information;
 
                 filePaths = Directory.EnumerateFiles(@".\" + GLOBAL_DATA.ANT_SHARE_DATA_FOLDER, "*.dat", SearchOption.TopDirectoryOnly).ToList();
                 if (filePaths != null && filePaths.Count != 0)
                 {
-                    string statusMEssage;
+                    string statusMessage;
                     try
                     {
                         int fileCount = 0;
                         foreach (string fileName in filePaths)
                         {
-                            if (IsFileMatch(fileName, appFolderDataPath))
+                            if (IsFileMatch(fileName, antennaModelName))
                             {
                                 File.Copy(fileName, Path.Combine(dialog.SelectedPath, Path.GetFileName(fileName)));
                                 fileCount++;
                             }
                         }
-                        statusMEssage = string.Format("{0} Configuration Files Copied Successfully.", fileCount);
+                        statusMessage = string.Format("{0} Configuration Files Copied Successfully.", fileCount);
                     }
                     catch (Exception ex)
                     {
-                        statusMEssage = string.Format("Copying Configuration Files FAILED.\nError Message: {0}", ex.Message);
+                        statusMessage = string.Format("Copying Configuration Files FAILED.\nError Message: {0}", ex.Message);
                         expmessageBoxImage = MessageBoxImage.Error;
                     }
-                    MessageBox.Show(statusMEssage, "Configuration Export", MessageBoxButton.OK, expmessageBoxImage);
+                    MessageBox.Show(statusMessage, "Configuration Export", MessageBoxButton.OK, expmessageBoxImage);
                 }
            }
         }
@@ -1743,8 +1743,8 @@ namespace CRETV2_AntShare_Configuration
             if (string.IsNullOrEmpty(aisgPort))
                 return;
 
-            var designeItemList = img_Canvas.Children.OfType<DesignerItem>();
-            DesignerItem aisgPortShape = (from item in designeItemList
+            var designerItemList = img_Canvas.Children.OfType<DesignerItem>();
+            DesignerItem aisgPortShape = (from item in designerItemList
                                          where item.AnnotateObjectTag.PortLabelText == aisgPort
                                          select item).FirstOrDefault();
 
@@ -1833,8 +1833,8 @@ namespace CRETV2_AntShare_Configuration
             if (string.IsNullOrEmpty(aisgPort))
                 return;
 
-            var designeItemList = img_Canvas.Children.OfType<DesignerItem>();
-            DesignerItem aisgPortShape = (from item in designeItemList
+            var designerItemList = img_Canvas.Children.OfType<DesignerItem>();
+            DesignerItem aisgPortShape = (from item in designerItemList
                                           where item.AnnotateObjectTag.PortLabelText == aisgPort
                                           select item).FirstOrDefault();
 
